@@ -58,7 +58,7 @@ namespace Nautilus
             Console.WriteLine("Text cannot be parsed");
             break;
           case "Exception":
-            Console.WriteLine("Server returned exception: \n{0}", response.Headers["Result"]);
+            Console.WriteLine("Server returned exception: \n{0}", response.Headers["Exception"]);
             break;
           default:
             Console.WriteLine("Unsupported result code");
