@@ -7,7 +7,7 @@ namespace Nautilus.Tests
     public class DriverLicenseTests
     {
         // A "ZX" subfile at 41 holding a DAC element that is not the licence's, then the "DL" subfile at 52.
-        private const string Record = "@\n\u001e\rANSI 63699909000" + "2ZX00410011DL00520042"
+        private const string Record = "@\n\u001e\rANSI 636999090002" + "ZX00410011DL00520042"
             + "ZXDACWRONG\r" + "DLDACJANE\nDCS  SAMPLE \nDBB07041990\nZZZ1\nDAZBRO\r";
 
         [Fact]
