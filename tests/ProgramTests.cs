@@ -79,13 +79,15 @@ namespace Nautilus.Tests
             Assert.Contains("FirstName : JANE", lines);
         }
 
-        [Fact]
-        public void ClientShowsTheServersExceptionMessage()
+        [Theory]
+        [InlineData("001_Nautilus")]
+        [InlineData("004_Nautilus")]
+        public void ClientShowsTheServersExceptionMessage(string client)
         {
             const string cut = "@\n\u001e\rANSI 6360";
             var message = Assert.ThrowsAny<Exception>(() => DriverLicense.ParseText(cut)).Message;
 
-            Assert.Contains("Server returned exception: \n" + message + "\n", Run("001_Nautilus", cut));
+            Assert.Contains("Server returned exception: \n" + message + "\n", Run(client, cut));
         }
 
         private static Task<HttpResponseMessage> Post(HttpClient client, string body)

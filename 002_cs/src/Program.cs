@@ -72,7 +72,7 @@ namespace cs
                     // and any text that fails to parse is printed unchanged.
                     var success = DateTime.TryParseExact(value.ToString(), "MMddyyyy", CultureInfo.InvariantCulture,
                         DateTimeStyles.None, out date);
-                    Console.WriteLine("{0}", success ? date.ToString("MM/dd/yyyy") : value);
+                    Console.WriteLine("{0}", success ? date.ToString("MM/dd/yyyy", CultureInfo.InvariantCulture) : value);
                 }
                else
                 {
