@@ -47,8 +47,7 @@ namespace Nautilus
                 try
                 {
                     var decoded = Encoding.UTF8.GetString(Convert.FromBase64String(reader.ReadToEnd()));
-                    var output = decoded;
-                    var license = DriverLicense.ParseText(output);
+                    var license = DriverLicense.ParseText(decoded);
                     // Headers must be set before the output stream is written or closed, since
                     // they are sent with the first bytes of the body.
                     context.Response.Headers["Result"] = license != null ? "OK" : "NOK";
