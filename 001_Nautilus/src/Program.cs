@@ -12,7 +12,7 @@ namespace Nautilus
     private static void Main()
     {
       string text = File.ReadAllText("testdl.txt");
-      var request = (HttpWebRequest)WebRequest.Create("http://localhost:9999/");
+      var request = WebRequest.Create("http://localhost:9999/");
 
       request.Method = "POST";
       request.ContentType = "text/plain; charset=UTF-8";

@@ -45,7 +45,7 @@ namespace cs
             // Only properties marked with DataElementAttribute count as licence fields; other
             // public properties are skipped.
             var list = (from info in propertyInfos
-                        select new {info = info, element = (DataElementAttribute[]) info.GetCustomAttributes(typeof(DataElementAttribute), false)}
+                        select new {info = info, element = info.GetCustomAttributes(typeof(DataElementAttribute), false)}
                        into v
                         where v.element.Length > 0
                         select v.info).ToList();
@@ -86,7 +86,7 @@ namespace cs
         {
             PropertyInfo[] propertyInfos = license.GetType().GetProperties();
             var list = (from info in propertyInfos
-                select new {info = info, element = (DataElementAttribute[]) info.GetCustomAttributes(typeof(DataElementAttribute), false) }
+                select new {info = info, element = info.GetCustomAttributes(typeof(DataElementAttribute), false) }
                 into v
                 where v.element.Length > 0
                 select v.info).ToList();
